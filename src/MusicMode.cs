@@ -1,0 +1,8 @@
+/// <summary>
+/// Only NoSound shows the off icon in MusicIconController.
+/// </summary>
+public enum MusicMode
+{
+    Sound,
+    NoSound
+}

@@ -1,0 +1,14 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class StartMenuController : MonoBehaviour
+{
+    public void StartGame()
+    {
+        // The empty parameter makes Play choose Normal difficulty.
+        var uiHandler = new UIHandler();
+
+        uiHandler.Play(string.Empty);
+    }
+}
