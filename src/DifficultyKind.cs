@@ -4,6 +4,7 @@
 public enum DifficultyKind
 {
     Normal,
+    Medium,
     Hard,
     Impossible
 }

@@ -1,0 +1,118 @@
+// Stand-in for the Google Mobile Ads rewarded video (GoogleMobileAds.Api.RewardBasedVideoAd), written for this project
+// so the game builds and runs without the ads SDK. A load completes on a later frame; showing a loaded video rewards
+// RewardAmount of RewardType at once.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public class RewardBasedVideoAd
+    {
+        private static RewardBasedVideoAd _instance;
+
+        private bool _loaded;
+
+        private RewardBasedVideoAd()
+        {
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        public event EventHandler<EventArgs> OnAdOpening;
+
+        public event EventHandler<EventArgs> OnAdStarted;
+
+        public event EventHandler<Reward> OnAdRewarded;
+
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public static RewardBasedVideoAd Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new RewardBasedVideoAd();
+                }
+                return _instance;
+            }
+        }
+
+        /// <summary>Amount of the reward a shown video grants (default 50).</summary>
+        public static double RewardAmount { get; set; } = 50;
+
+        /// <summary>Type of the reward a shown video grants (default "coins").</summary>
+        public static string RewardType { get; set; } = "coins";
+
+        /// <summary>Drops the singleton (with its handlers) and restores the reward settings.</summary>
+        public static void ResetForTests()
+        {
+            _instance = null;
+            RewardAmount = 50;
+            RewardType = "coins";
+        }
+
+        /// <summary>Number of videos shown by this instance.</summary>
+        public int ShownCount { get; private set; }
+
+        public bool IsLoaded()
+        {
+            return _loaded;
+        }
+
+        /// <summary>Raises OnAdLoaded on a later frame, never inside this call.</summary>
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            if (request == null || string.IsNullOrEmpty(adUnitId))
+            {
+                EngineHost.Later(() =>
+                {
+                    if (OnAdFailedToLoad != null)
+                    {
+                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Missing request or ad unit id" });
+                    }
+                });
+                return;
+            }
+
+            EngineHost.Later(() =>
+            {
+                _loaded = true;
+                if (OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
+        }
+
+        /// <summary>Plays a loaded video: opening, started, rewarded, closed. Does nothing when none is loaded.</summary>
+        public void Show()
+        {
+            if (!_loaded)
+            {
+                return;
+            }
+
+            _loaded = false;
+            ShownCount++;
+            if (OnAdOpening != null)
+            {
+                OnAdOpening(this, EventArgs.Empty);
+            }
+            if (OnAdStarted != null)
+            {
+                OnAdStarted(this, EventArgs.Empty);
+            }
+            if (OnAdRewarded != null)
+            {
+                OnAdRewarded(this, new Reward { Type = RewardType, Amount = RewardAmount });
+            }
+            if (OnAdClosed != null)
+            {
+                OnAdClosed(this, EventArgs.Empty);
+            }
+        }
+    }
+}
