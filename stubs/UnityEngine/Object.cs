@@ -270,22 +270,16 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            var found = new List<T>();
-            Collect(this, found, includeInactive);
+            // The object itself is always searched; its children only while active, unless asked.
+            var found = new List<T>(components.OfType<T>());
+            foreach (var child in transform.children)
+            {
+                if (includeInactive || child.gameObject.activeInHierarchy)
+                {
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+                }
+            }
             return found.ToArray();
-        }
-
-        private static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
-        {
-            if (!includeInactive && !go.activeInHierarchy)
-            {
-                return;
-            }
-            found.AddRange(go.components.OfType<T>());
-            foreach (var child in go.transform.children)
-            {
-                Collect(child.gameObject, found, includeInactive);
-            }
         }
 
         public T GetComponentInParent<T>()
