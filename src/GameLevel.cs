@@ -34,6 +34,7 @@ public class GameLevel : MonoBehaviour
     private CountDown _splitterRocketCountDown;
     private CountDown _coinCountDown;
     private float _lastRocketSpawnPositionX;
+    private string _lastUsedFireworksTypeID;
 
     private List<SplitExplosionController> _activeSplitExplosions = new List<SplitExplosionController>();
     private List<GameObject> _activeRocketPaths = new List<GameObject>();
@@ -136,12 +137,15 @@ public class GameLevel : MonoBehaviour
 
     void Start()
     {
+        // Setting the default saves over the saved choice, so the choice is read first for the
+        // store's initialised event.
+        _lastUsedFireworksTypeID = PlayerPrefs.GetString("ActiveFireworksType");
         SetActiveFireworksType(FireworksStoreController.Instance.DefaultStoreItem);
     }
 
     private void StoreItemsInitialized_Event(object sender, StoreItemsInitializedEventArgs e)
     {
-        var lastUsedFireworksTypeID = PlayerPrefs.GetString("ActiveFireworksType");
+        var lastUsedFireworksTypeID = _lastUsedFireworksTypeID;
         // Without a saved choice, the default set in Start stays.
         if (string.IsNullOrEmpty(lastUsedFireworksTypeID)) return;
 
