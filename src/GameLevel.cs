@@ -230,7 +230,8 @@ public class GameLevel : MonoBehaviour
         // The last two picks are kept in a history. If both were the same pattern, that pattern is
         // excluded this time and the history is cleared, so no pattern runs three times in a row.
         // For example, Fan, Fan means the next pick comes from Barrage or DoubleFan.
-        if (curRocketPatterns.Count > 1)
+        var isAlternating = curRocketPatterns.Count > 1;
+        if (isAlternating)
         {
             if (_lastRocketPatterns.Count == 2 && _lastRocketPatterns[0] == _lastRocketPatterns[1])
             {
@@ -248,7 +249,7 @@ public class GameLevel : MonoBehaviour
         // alternate with.
         var rocketPattern = curRocketPatterns[UnityEngine.Random.Range(0, curRocketPatterns.Count)];
 
-        if (curRocketPatterns.Count > 1)
+        if (isAlternating)
         {
             _lastRocketPatterns.Add(rocketPattern);
         }
