@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using DG.Tweening;
 using GoogleMobileAds.Api;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
@@ -127,6 +129,12 @@ public static class SceneBuilder
         iapController.StoreItems = storeItems;
 
         var playServices = new GameObject("GooglePlayServicesController").AddComponent<GooglePlayServicesController>();
+        // The game's achievements as the service's console defines them; ninety-nine balloons counts its steps.
+        foreach (var type in typeof(Achievement).Assembly.GetTypes().Where(cur => cur.IsSubclassOf(typeof(Achievement))))
+        {
+            var id = ((Achievement)Activator.CreateInstance(type)).AchievementId;
+            PlayGamesPlatform.Activate().DefineAchievement(id, type == typeof(NinetyNineBalloonsAchievement) ? 99 : 0);
+        }
 
         new GameObject("AchievementManager").AddComponent<AchievementManager>();
 

@@ -29,12 +29,6 @@ namespace GooglePlayGames
             get { return _instance; }
         }
 
-        /// <summary>Name the signed-in player reports.</summary>
-        public static string PlayerName { get; set; } = "Player";
-
-        /// <summary>Id the signed-in player reports.</summary>
-        public static string PlayerId { get; set; } = "player";
-
         /// <summary>Creates the platform if needed and makes it Social.Active.</summary>
         public static PlayGamesPlatform Activate()
         {
@@ -61,8 +55,6 @@ namespace GooglePlayGames
             }
             _instance = null;
             _refuseSignIn = false;
-            PlayerName = "Player";
-            PlayerId = "player";
         }
 
         public ILocalUser localUser
@@ -71,17 +63,13 @@ namespace GooglePlayGames
         }
 
         /// <summary>
-        /// Declares an incremental achievement's step count, so increments turn into percent and completion.
-        /// Without it, increments are kept as steps only.
+        /// Declares one of the game's achievements, as the game's service console does, so LoadAchievements lists it
+        /// before anything is reported. An incremental one gives its step count, which turns increments into percent.
         /// </summary>
-        public void SetTotalSteps(string achievementId, int totalSteps)
+        public void DefineAchievement(string achievementId, int totalSteps = 0)
         {
             _totalSteps[achievementId] = totalSteps;
-            PlayGamesAchievement record;
-            if (_achievements.TryGetValue(achievementId, out record))
-            {
-                ApplySteps(record);
-            }
+            ApplySteps(GetOrAdd(achievementId));
         }
 
         internal void Authenticate(Action<bool> callback)
@@ -136,7 +124,7 @@ namespace GooglePlayGames
             Later(callback, signedIn);
         }
 
-        /// <summary>On a later frame, copies of the achievement records kept (none while signed out).</summary>
+        /// <summary>On a later frame, copies of the achievement records: the defined ones and those reported (none while signed out).</summary>
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
             EngineHost.Later(() =>

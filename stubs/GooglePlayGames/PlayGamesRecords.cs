@@ -20,13 +20,13 @@ namespace GooglePlayGames
         /// <summary>Name of the signed-in player; empty while signed out.</summary>
         public string userName
         {
-            get { return authenticated ? PlayGamesPlatform.PlayerName : string.Empty; }
+            get { return authenticated ? "Player" : string.Empty; }
         }
 
         /// <summary>Id of the signed-in player; empty while signed out.</summary>
         public string id
         {
-            get { return authenticated ? PlayGamesPlatform.PlayerId : string.Empty; }
+            get { return authenticated ? "player" : string.Empty; }
         }
 
         /// <summary>Signs in and answers on a later frame (false only when a test refuses sign-in).</summary>
