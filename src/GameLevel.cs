@@ -466,6 +466,14 @@ public class GameLevel : MonoBehaviour
             {
                 StartCoroutine("SpawnRocketsRoutine");
             }
+
+            // A new run at the difficulty the last one ended on raises no DifficultyChanged, so the
+            // rising balloons that the end of that run stopped are started again here.
+            if (e.Old != GameState.Paused && Difficulty.Current.DifficultyKind >= DifficultyKind.Medium)
+            {
+                StopCoroutine("SpawnRisingBalloons");
+                StartCoroutine("SpawnRisingBalloons");
+            }
         }
         else if (e.New != GameState.Paused)
         {
