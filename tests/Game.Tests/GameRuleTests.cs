@@ -401,17 +401,6 @@ public class GameRuleTests : GameTest
         Assert.True(Social.localUser.authenticated);
     }
 
-    /// <summary>A new session: the engine, the events and the Play Games service start afresh; PlayerPrefs stay.</summary>
-    private static void Restart()
-    {
-        NoExceptions();
-        EngineHost.Reset();
-        typeof(EventManager).TypeInitializer.Invoke(null, null);
-        PlayGamesPlatform.ResetForTests();
-        EngineHost.LoadScene(SceneBuilder.GameSceneName);
-        EngineHost.Run(0.1f);
-    }
-
     /// <summary>A rocket burst at height y, raised as RocketController.Explode raises it.</summary>
     private static void Hit(float y, bool byPlayer = true)
     {

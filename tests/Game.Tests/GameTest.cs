@@ -22,8 +22,19 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("FIREWORKS_PREFS", _prefs);
+        UnityEngine.Random.InitState(7);
+        SceneBuilder.Register();
+        NewProcess();
+    }
+
+    /// <summary>What a new start of the app finds: no scene, no handler, the game's and the stand-ins' statics fresh.</summary>
+    private static void NewProcess()
+    {
         EngineHost.Reset();
-        typeof(EventManager).TypeInitializer.Invoke(null, null);
+        foreach (var property in typeof(EventManager).GetProperties(BindingFlags.Static | BindingFlags.Public))
+        {
+            property.SetValue(null, Activator.CreateInstance(property.PropertyType));
+        }
         SetStatic(typeof(IAPController), "_StoreController", null);
         SetStatic(typeof(IAPController), "_StoreExtensionProvider", null);
         SetStatic(typeof(BonusCrateController), "_lastBoosterKind", null);
@@ -31,8 +42,15 @@ public abstract class GameTest : IDisposable
         BannerClient.ResetForTests();
         PlayGamesPlatform.ResetForTests();
         UnityPurchasing.PayForTests(false);
-        UnityEngine.Random.InitState(7);
-        SceneBuilder.Register();
+    }
+
+    /// <summary>The app started again: a new process loads the game scene, and the saved values stay.</summary>
+    protected static void Restart()
+    {
+        NoExceptions();
+        NewProcess();
+        EngineHost.LoadScene(SceneBuilder.GameSceneName);
+        EngineHost.Run(0.1f);
     }
 
     public void Dispose()

@@ -304,13 +304,6 @@ public class MenuTests : GameTest
         Assert.True(Commands.Execute("click " + name + " " + index, Output), Output.ToString());
     }
 
-    private static void Restart()
-    {
-        EngineHost.Reset();
-        EngineHost.LoadScene(SceneBuilder.GameSceneName);
-        EngineHost.Run(0.1f);
-    }
-
     private static bool RunUntil(Func<bool> condition, float maxSeconds)
     {
         for (var t = 0f; t < maxSeconds && !condition(); t += Commands.FrameSeconds)

@@ -42,9 +42,7 @@ public class ServiceTests : GameTest
         IAPController.Instance.UnlockLocal(Item("fireworks_peony"));
         Assert.Equal("fireworks_peony|fireworks_ring", PlayerPrefs.GetString(Constants.PlayerPrefUnlockedFireworksItems));
 
-        EngineHost.Reset();
-        EngineHost.LoadScene(SceneBuilder.GameSceneName);
-        EngineHost.Run(0.1f);
+        Restart();
         Assert.True(Item("fireworks_peony").IsUnlockedLocally);
         Assert.True(Item("fireworks_ring").IsUnlockedLocally);
         Assert.False(Item("fireworks_willow").IsUnlockedLocally);
