@@ -81,44 +81,21 @@ namespace GoogleMobileAds.Common
             _created.Clear();
         }
 
-        public string AdUnitId { get; private set; }
-
-        public AdSize Size { get; private set; }
-
-        public AdPosition Position { get; private set; }
-
-        public bool IsCreated { get; private set; }
-
-        public bool IsLoaded { get; private set; }
-
-        public bool IsDestroyed { get; private set; }
-
         public bool IsVisible { get; private set; }
+
+        private bool _destroyed;
 
         public void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Size = adSize;
-            Position = position;
-            IsCreated = true;
             IsVisible = true;
             _created.Add(this);
         }
 
         public void LoadAd(AdRequest request)
         {
-            if (!IsCreated || IsDestroyed)
-            {
-                return;
-            }
             EngineHost.Later(() =>
             {
-                if (IsDestroyed)
-                {
-                    return;
-                }
-                IsLoaded = true;
-                if (OnAdLoaded != null)
+                if (!_destroyed && OnAdLoaded != null)
                 {
                     OnAdLoaded(this, EventArgs.Empty);
                 }
@@ -127,10 +104,7 @@ namespace GoogleMobileAds.Common
 
         public void ShowBannerView()
         {
-            if (!IsDestroyed)
-            {
-                IsVisible = true;
-            }
+            IsVisible = !_destroyed;
         }
 
         public void HideBannerView()
@@ -140,9 +114,8 @@ namespace GoogleMobileAds.Common
 
         public void DestroyBannerView()
         {
-            IsDestroyed = true;
+            _destroyed = true;
             IsVisible = false;
-            IsLoaded = false;
         }
     }
 }

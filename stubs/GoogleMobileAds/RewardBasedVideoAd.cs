@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads rewarded video (GoogleMobileAds.Api.RewardBasedVideoAd), written for this project
 // so the game builds and runs without the ads SDK. A load completes on a later frame; showing a loaded video rewards
-// RewardAmount of RewardType at once.
+// RewardAmount coins at once.
 using System;
 using UnityEngine;
 
@@ -18,15 +18,11 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
 
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
         public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<EventArgs> OnAdStarted;
 
         public event EventHandler<Reward> OnAdRewarded;
-
-        public event EventHandler<EventArgs> OnAdClosed;
 
         public static RewardBasedVideoAd Instance
         {
@@ -43,40 +39,19 @@ namespace GoogleMobileAds.Api
         /// <summary>Amount of the reward a shown video grants (default 50).</summary>
         public static double RewardAmount { get; set; } = 50;
 
-        /// <summary>Type of the reward a shown video grants (default "coins").</summary>
-        public static string RewardType { get; set; } = "coins";
-
         /// <summary>Drops the singleton (with its handlers) and restores the reward settings.</summary>
         public static void ResetForTests()
         {
             _instance = null;
             RewardAmount = 50;
-            RewardType = "coins";
         }
 
         /// <summary>Number of videos shown by this instance.</summary>
         public int ShownCount { get; private set; }
 
-        public bool IsLoaded()
-        {
-            return _loaded;
-        }
-
         /// <summary>Raises OnAdLoaded on a later frame, never inside this call.</summary>
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            if (request == null || string.IsNullOrEmpty(adUnitId))
-            {
-                EngineHost.Later(() =>
-                {
-                    if (OnAdFailedToLoad != null)
-                    {
-                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Missing request or ad unit id" });
-                    }
-                });
-                return;
-            }
-
             EngineHost.Later(() =>
             {
                 _loaded = true;
@@ -87,7 +62,7 @@ namespace GoogleMobileAds.Api
             });
         }
 
-        /// <summary>Plays a loaded video: opening, started, rewarded, closed. Does nothing when none is loaded.</summary>
+        /// <summary>Plays a loaded video: opening, started, rewarded. Does nothing when none is loaded.</summary>
         public void Show()
         {
             if (!_loaded)
@@ -107,11 +82,7 @@ namespace GoogleMobileAds.Api
             }
             if (OnAdRewarded != null)
             {
-                OnAdRewarded(this, new Reward { Type = RewardType, Amount = RewardAmount });
-            }
-            if (OnAdClosed != null)
-            {
-                OnAdClosed(this, EventArgs.Empty);
+                OnAdRewarded(this, new Reward { Type = "coins", Amount = RewardAmount });
             }
         }
     }

@@ -11,7 +11,6 @@ namespace GooglePlayGames
     public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform _instance;
-        private static bool _refuseSignIn;
 
         private readonly PlayGamesLocalUser _localUser;
         private readonly Dictionary<string, PlayGamesAchievement> _achievements = new Dictionary<string, PlayGamesAchievement>();
@@ -40,12 +39,6 @@ namespace GooglePlayGames
             return _instance;
         }
 
-        /// <summary>Test-only switch, off by default: when on, sign-in attempts answer false.</summary>
-        public static void RefuseSignInForTests(bool refuse)
-        {
-            _refuseSignIn = refuse;
-        }
-
         /// <summary>Forgets the platform and everything it kept; the next Activate starts signed out and empty.</summary>
         public static void ResetForTests()
         {
@@ -54,7 +47,6 @@ namespace GooglePlayGames
                 Social.Active = null;
             }
             _instance = null;
-            _refuseSignIn = false;
         }
 
         public ILocalUser localUser
@@ -76,11 +68,8 @@ namespace GooglePlayGames
         {
             EngineHost.Later(() =>
             {
-                if (!_refuseSignIn)
-                {
-                    _localUser.authenticated = true;
-                }
-                Answer(callback, _localUser.authenticated);
+                _localUser.authenticated = true;
+                Answer(callback, true);
             });
         }
 

@@ -29,7 +29,7 @@ namespace GooglePlayGames
             get { return authenticated ? "player" : string.Empty; }
         }
 
-        /// <summary>Signs in and answers on a later frame (false only when a test refuses sign-in).</summary>
+        /// <summary>Signs in and answers on a later frame.</summary>
         public void Authenticate(Action<bool> callback)
         {
             _platform.Authenticate(callback);

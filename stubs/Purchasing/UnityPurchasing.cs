@@ -62,11 +62,6 @@ namespace UnityEngine.Purchasing
             return _entries.Remove(productId);
         }
 
-        public static void Clear()
-        {
-            _entries.Clear();
-        }
-
         public static bool TryGet(string productId, out ProductMetadata metadata)
         {
             return _entries.TryGetValue(productId, out metadata);
@@ -128,10 +123,7 @@ namespace UnityEngine.Purchasing
     /// </summary>
     internal class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
-        private static int _lastTransaction;
-
         private readonly IStoreListener _listener;
-        private Product _pending;
 
         public StandInStore(IStoreListener listener, ProductCollection products)
         {
@@ -141,45 +133,22 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; private set; }
 
+        /// <summary>On a later frame: declined, unless a test made the store pay.</summary>
         public void InitiatePurchase(Product product)
         {
-            PurchaseFailureReason reason;
-            if (product == null || products.WithID(product.definition.id) != product || !product.availableToPurchase)
+            bool pays = UnityPurchasing.Pays;
+            EngineHost.Later(() =>
             {
-                reason = PurchaseFailureReason.ProductUnavailable;
-            }
-            else if (_pending != null)
-            {
-                reason = PurchaseFailureReason.ExistingPurchasePending;
-            }
-            else if (product.definition.type != ProductType.Consumable && product.hasReceipt)
-            {
-                reason = PurchaseFailureReason.DuplicateTransaction;
-            }
-            else
-            {
-                _pending = product;
-                bool pays = UnityPurchasing.Pays;
-                EngineHost.Later(() =>
+                if (pays)
                 {
-                    _pending = null;
-                    if (pays)
-                    {
-                        _lastTransaction++;
-                        product.transactionID = "standin-" + _lastTransaction;
-                        product.receipt = "{\"Store\":\"GooglePlay\",\"TransactionID\":\"" + product.transactionID
-                            + "\",\"ProductId\":\"" + product.definition.storeSpecificId + "\"}";
-                        _listener.ProcessPurchase(new PurchaseEventArgs(product));
-                    }
-                    else
-                    {
-                        _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                    }
-                });
-                return;
-            }
-
-            EngineHost.Later(() => _listener.OnPurchaseFailed(product, reason));
+                    product.receipt = "{\"Store\":\"GooglePlay\",\"ProductId\":\"" + product.definition.storeSpecificId + "\"}";
+                    _listener.ProcessPurchase(new PurchaseEventArgs(product));
+                }
+                else
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                }
+            });
         }
 
         public T GetExtension<T>() where T : IStoreExtension
