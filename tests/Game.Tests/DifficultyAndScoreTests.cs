@@ -152,17 +152,4 @@ public class DifficultyAndScoreTests : GameTest
         return EngineHost.SceneObjects.Count(cur => cur.GetComponent<BonusCrateController>() != null);
     }
 
-    private static bool RunUntil(System.Func<bool> done, float seconds)
-    {
-        for (var i = 0; i < seconds * 60 && !done(); i++)
-        {
-            EngineHost.Frame();
-        }
-        return done();
-    }
-
-    private static RocketController[] Rockets()
-    {
-        return EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy).Select(cur => cur.GetComponent<RocketController>()).Where(cur => cur != null).ToArray();
-    }
 }

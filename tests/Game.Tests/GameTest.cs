@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -98,6 +99,34 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name)
     {
         return Find(name).GetComponent<Text>().text;
+    }
+
+    /// <summary>Active scene objects' components of that type.</summary>
+    protected static T[] Live<T>() where T : Component
+    {
+        return EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy).Select(cur => cur.GetComponent<T>()).Where(cur => cur != null).ToArray();
+    }
+
+    protected static RocketController[] Rockets()
+    {
+        return Live<RocketController>();
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most that many seconds; says whether it holds.</summary>
+    protected static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (var i = 0; i < seconds * 60 && !done(); i++)
+        {
+            EngineHost.Frame();
+        }
+        return done();
+    }
+
+    /// <summary>A tap where a world point shows on screen.</summary>
+    protected void TapAt(Vector3 world)
+    {
+        var point = Camera.main.WorldToScreenPoint(world);
+        Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.y));
     }
 
     protected static void NoExceptions()

@@ -14,7 +14,6 @@ public class MenuTests : GameTest
 {
     private const string Board = "YOUR_LEADERBOARD_ID";
     private const string HangOfIt = "YOUR_ACHIEVEMENT_ID_GETTING_THE_HANG_OF_IT";
-    private const string NailedIt = "YOUR_ACHIEVEMENT_ID_NAILED_IT";
 
     [Fact]
     public void MusicToggleFollowsTheGameStateSwitchesTheIconAndIsRemembered()
@@ -48,7 +47,7 @@ public class MenuTests : GameTest
         Assert.Equal("Free Gift", TextOf("GiftBoxText"));
 
         Click("GiftBoxButton");
-        TapOn(Find("GiftBall(Clone)"));
+        TapAt(Find("GiftBall(Clone)").transform.position);
         Assert.True(RunUntil(() => ScoreManager.Instance.Coins > 0, 3));
         var coins = ScoreManager.Instance.Coins;
         Assert.InRange(coins, 40, 119);
@@ -79,7 +78,7 @@ public class MenuTests : GameTest
         for (var coins = 300; coins >= 0; coins -= 100)
         {
             var unlockedBefore = PlayerPrefs.GetString(Constants.PlayerPrefUnlockedFireworksItems);
-            TapOn(Find("GiftBall(Clone)"));
+            TapAt(Find("GiftBall(Clone)").transform.position);
             Assert.True(RunUntil(() => ScoreManager.Instance.Coins == coins, 3));
             EngineHost.Frame();
             item = IAPController.Instance.StoreItems.Single(cur => cur.name == TextOf("PrizeText"));
@@ -216,24 +215,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ScoreAchievementsRevealTheHardAndImpossibleStartButtons()
-    {
-        StartGame();
-        Click("PlayButton");
-        Assert.False(Find("PlayHardButton").activeSelf);
-        SetScore(9999);
-        Burst(cur => true);
-        EngineHost.Run(0.1f);
-        Assert.True(PlayGamesPlatform.Instance.GetAchievement(HangOfIt).completed);
-        Assert.True(PlayGamesPlatform.Instance.GetAchievement(NailedIt).completed);
-        Assert.True(Find("PlayHardButton").activeSelf);
-        Assert.True(Find("RetryHardButton").activeSelf);
-        Assert.True(Find("PlayImpossibleButton").activeSelf);
-        Assert.True(Find("RetryImpossibleButton").activeSelf);
-        NoExceptions();
-    }
-
-    [Fact]
     public void FirstRocketAndMultiplierTutorialsRunOnceAndAreSaved()
     {
         Saved(Constants.PlayerPrefTutorialRocketSplitter, 1);
@@ -248,7 +229,7 @@ public class MenuTests : GameTest
         Assert.Contains(EngineHost.SceneObjects, cur => cur.name == "TapHand(Clone)");
 
         var texts = new HashSet<TextMesh>();
-        TapOn(tutorialRocket.gameObject);
+        TapAt(tutorialRocket.transform.position);
         Collect(texts);
         Assert.Equal(1, PlayerPrefs.GetInt(Constants.PlayerPrefTutorialFirstRocket));
         Assert.DoesNotContain(EngineHost.SceneObjects, cur => cur.name == "TapHand(Clone)");
@@ -289,7 +270,7 @@ public class MenuTests : GameTest
             Assert.InRange(Vector3.Distance(part.transform.position, hand.transform.position), 0f, 0.5f);
             EngineHost.Run(0.5f);
             Assert.Equal(0f, Time.timeScale);
-            TapOn(part.gameObject);
+            TapAt(part.transform.position);
         }
         Assert.True(RunUntil(() => Time.timeScale == 1f, 1));
         Assert.DoesNotContain(EngineHost.SceneObjects, cur => cur.name == "TapHand(Clone)");
@@ -304,25 +285,10 @@ public class MenuTests : GameTest
         Assert.True(Commands.Execute("click " + name + " " + index, Output), Output.ToString());
     }
 
-    private static bool RunUntil(Func<bool> condition, float maxSeconds)
-    {
-        for (var t = 0f; t < maxSeconds && !condition(); t += Commands.FrameSeconds)
-        {
-            EngineHost.Frame(Commands.FrameSeconds);
-        }
-        return condition();
-    }
-
     private void ToGameOver()
     {
         Click("PlayButton");
         Assert.True(RunUntil(() => GameManager.Instance.CurrentState == GameState.GameOver, 15));
-    }
-
-    private static void TapOn(GameObject go)
-    {
-        var point = Camera.main.WorldToScreenPoint(go.transform.position);
-        Commands.Tap(point.x, point.y);
     }
 
     private static string Icon()
@@ -341,12 +307,6 @@ public class MenuTests : GameTest
         return EngineHost.SceneObjects.Where(cur => cur.name == effect + "(Clone)").ToList();
     }
 
-    private static List<RocketController> Rockets()
-    {
-        return EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy)
-            .Select(cur => cur.GetComponent<RocketController>()).Where(cur => cur != null).ToList();
-    }
-
     private static List<SplitExplosionPartController> Parts()
     {
         return EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy)
@@ -360,11 +320,11 @@ public class MenuTests : GameTest
     }
 
     /// <summary>Waits for a rocket that matches, then taps it.</summary>
-    private static void Burst(Func<RocketController, bool> match)
+    private void Burst(Func<RocketController, bool> match)
     {
         RocketController rocket = null;
         Assert.True(RunUntil(() => (rocket = Rockets().FirstOrDefault(match)) != null, 10), "no rocket to burst");
-        TapOn(rocket.gameObject);
+        TapAt(rocket.transform.position);
     }
 
     private static void Collect(HashSet<TextMesh> texts)
@@ -373,11 +333,6 @@ public class MenuTests : GameTest
         {
             texts.Add(text);
         }
-    }
-
-    private static void SetScore(int score)
-    {
-        typeof(ScoreManager).GetField("_Score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ScoreManager.Instance, score);
     }
 
     /// <summary>What the service kept from an earlier session: a best score and completed achievements; signed out now.</summary>

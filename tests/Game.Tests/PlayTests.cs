@@ -328,16 +328,6 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    private static T[] Live<T>() where T : Component
-    {
-        return EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy).Select(cur => cur.GetComponent<T>()).Where(cur => cur != null).ToArray();
-    }
-
-    private static RocketController[] Rockets()
-    {
-        return Live<RocketController>();
-    }
-
     private static BoosterUI[] Badges()
     {
         return EngineHost.SceneObjects.Select(cur => cur.GetComponent<BoosterUI>()).Where(cur => cur != null).ToArray();
@@ -349,12 +339,6 @@ public class PlayTests : GameTest
         var balloon = GameLevel.Instance.BonusBalloonPrefab.GetComponent<BonusCrateController>();
         EventManager.BonusBalloonDestroyed.Raise(balloon, new BonusBalloonDestroyedEventArgs { BoosterKind = kind, ByPlayer = true });
         Assert.True(GameLevel.Instance.IsBoosterEnabled(kind));
-    }
-
-    private void TapAt(Vector3 world)
-    {
-        var point = Camera.main.WorldToScreenPoint(world);
-        Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.y));
     }
 
     private bool TapHits(Vector3 world)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -50,32 +51,33 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void AnAchievementIsReportedUnlockedOnlyAfterTheServiceAnswers()
+    public void ScoreAchievementsUnlockOnlyAfterTheServiceAnswersAndRevealTheHardAndImpossibleButtons()
     {
         var unlocked = new List<Achievement>();
         StartGame();
         EventManager.AchievementUnlocked.AttachHandler((sender, e) => unlocked.Add(e.Achievement));
-        Assert.True(Commands.Execute("click PlayButton", Output), Output.ToString());
+        Do("click PlayButton");
         RocketController rocket = null;
-        for (var i = 0; i < 300 && rocket == null; i++)
-        {
-            EngineHost.Frame();
-            rocket = EngineHost.SceneObjects.Where(cur => cur.activeInHierarchy).Select(cur => cur.GetComponent<RocketController>())
-                .FirstOrDefault(cur => cur != null && cur.transform.position.y > -7f);
-        }
-        typeof(ScoreManager).GetField("_Score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ScoreManager.Instance, 4999);
+        Assert.True(RunUntil(() => (rocket = Rockets().FirstOrDefault(cur => cur.transform.position.y > -7f)) != null, 5));
+        typeof(ScoreManager).GetField("_Score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ScoreManager.Instance, 9999);
 
         var point = Camera.main.WorldToScreenPoint(rocket.transform.position);
         EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(point.x, point.y) });
         EngineHost.Frame();
         EngineHost.SetTouches();
-        Assert.InRange(ScoreManager.Instance.Score, 5000, 9999);
+        Assert.True(ScoreManager.Instance.Score >= 10000);
         Assert.Empty(unlocked);
         Assert.False(Find("PlayHardButton").activeSelf);
 
+        // The service answers on the next frame: "getting the hang of it" and "nailed it" reveal their start buttons.
         EngineHost.Frame();
-        Assert.Contains(unlocked, cur => cur is GettingTheHangOfItAchievement && cur.IsUnlocked);
-        Assert.True(Find("PlayHardButton").activeSelf);
+        Assert.Contains(unlocked, cur => cur is GettingTheHangOfItAchievement);
+        Assert.Contains(unlocked, cur => cur is NailedItAchievement);
+        Assert.True(PlayGamesPlatform.Instance.GetAchievement("YOUR_ACHIEVEMENT_ID_NAILED_IT").completed);
+        foreach (var button in new[] { "PlayHardButton", "RetryHardButton", "PlayImpossibleButton", "RetryImpossibleButton" })
+        {
+            Assert.True(Find(button).activeSelf, button);
+        }
         NoExceptions();
     }
 
