@@ -461,8 +461,9 @@ public class GameLevel : MonoBehaviour
     {
         if (e.New == GameState.Playing)
         {
-            // Without that tutorial active, spawning starts as soon as play begins.
-            if (!TutorialManager.Instance.IsActive<FirstRocketTutorial>())
+            // Without that tutorial active, spawning starts as soon as play begins; resuming from
+            // pause finds it still running.
+            if (e.Old != GameState.Paused && !TutorialManager.Instance.IsActive<FirstRocketTutorial>())
             {
                 StartCoroutine("SpawnRocketsRoutine");
             }
