@@ -328,6 +328,21 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
+    [Fact]
+    public void ResumingKeepsTheRocketSpawnRate()
+    {
+        StartGame();
+        Do("click PlayButton");
+        // One rocket a second, with room for all of them.
+        Difficulty.Current.MinRocketDelayInSeconds = Difficulty.Current.MaxRocketDelayInSeconds = 1f;
+        Difficulty.Current.MaxActiveRocketCount = 20;
+        Do("click PauseButton");
+        Do("click ResumeButton");
+        Do("wait 3.5");
+        Assert.Equal(3, Rockets().Length);
+        NoExceptions();
+    }
+
     private static BoosterUI[] Badges()
     {
         return EngineHost.SceneObjects.Select(cur => cur.GetComponent<BoosterUI>()).Where(cur => cur != null).ToArray();
