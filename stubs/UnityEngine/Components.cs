@@ -397,9 +397,7 @@ namespace UnityEngine
         public Color color { get; set; }
 
         public void SetTexture(string name, Texture value) { _properties[name] = value; }
-        public Texture GetTexture(string name) { return _properties.TryGetValue(name, out var value) ? value as Texture : null; }
         public void SetColor(string name, Color value) { _properties[name] = value; }
-        public Color GetColor(string name) { return _properties.TryGetValue(name, out var value) ? (Color)value : Color.clear; }
     }
 
     public class Texture : Object { }

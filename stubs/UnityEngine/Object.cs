@@ -16,7 +16,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string fileName { get; set; }
-        public string menuName { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
