@@ -636,12 +636,13 @@ public class GameLevel : MonoBehaviour
             var rocket = InitRocket();
             _activeRocketPaths.Add(rocket.ParentPath);
             // Each ordinary rocket advances the countdowns once. The coin countdown is held while
-            // both the splitter and coin countdowns are ready, because the splitter takes
-            // precedence and the coin drop would otherwise be used up.
+            // both the splitter and coin countdowns are ready (taken before they step), because the
+            // splitter takes precedence and the coin drop would otherwise be used up.
+            var isCoinHeld = _splitterRocketCountDown.IsReady && _coinCountDown.IsReady;
             _splitterRocketCountDown.UpdateCount();
             _specialRocketCountDown.UpdateCount();
             _crazyRocketCountDown.UpdateCount();
-            if (!_splitterRocketCountDown.IsReady || !_coinCountDown.IsReady)
+            if (!isCoinHeld)
             {
                 _coinCountDown.UpdateCount();
             }

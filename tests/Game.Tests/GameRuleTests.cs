@@ -114,6 +114,21 @@ public class GameRuleTests : GameTest
     }
 
     [Fact]
+    public void ACoinDropDueWithASplitterGoesToTheNextRocket()
+    {
+        StartGame();
+        Do("click PlayButton");
+        Difficulty.Current.MinRocketDelayInSeconds = Difficulty.Current.MaxRocketDelayInSeconds = 1f;
+        SetCountDowns(false, false, true, true);
+        Assert.True(RunUntil(() => Rockets().Length == 1, 2f));
+        var first = Rockets()[0];
+        Assert.Equal(RocketKind.Splitter, first.RocketKind);
+        Assert.True(RunUntil(() => Rockets().Length == 2, 2f));
+        Assert.Equal(RocketKind.CoinDrop, Rockets().Single(cur => cur != first).RocketKind);
+        NoExceptions();
+    }
+
+    [Fact]
     public void GiftBoxShowsTheWaitFromTheTableAndOpeningMovesTheTableUpToItsLastEntry()
     {
         StartGame();
@@ -356,15 +371,22 @@ public class GameRuleTests : GameTest
     /// <summary>Sets which countdowns are ready, spawns a rocket and gives its kind and path kind.</summary>
     private static string NextRocket(bool crazy, bool special, bool splitter, bool coin)
     {
-        var level = GameLevel.Instance;
+        SetCountDowns(crazy, special, splitter, coin);
+        var rocket = (RocketController)typeof(GameLevel).GetMethod("InitRocket", Private).Invoke(GameLevel.Instance, null);
+        return rocket.RocketKind + " " + rocket.ParentPath.name.Substring(0, rocket.ParentPath.name.IndexOf("Path"));
+    }
+
+    /// <summary>Gives the level countdowns of 9 that are ready (at zero) or not.</summary>
+    private static void SetCountDowns(bool crazy, bool special, bool splitter, bool coin)
+    {
         var ready = new[] { crazy, special, splitter, coin };
         var fields = new[] { "_crazyRocketCountDown", "_specialRocketCountDown", "_splitterRocketCountDown", "_coinCountDown" };
         for (var i = 0; i < fields.Length; i++)
         {
-            typeof(GameLevel).GetField(fields[i], Private).SetValue(level, new CountDown(ready[i] ? 0 : 9));
+            var countDown = new CountDown(9);
+            countDown.UpdateCount(ready[i] ? -9 : 0);
+            typeof(GameLevel).GetField(fields[i], Private).SetValue(GameLevel.Instance, countDown);
         }
-        var rocket = (RocketController)typeof(GameLevel).GetMethod("InitRocket", Private).Invoke(level, null);
-        return rocket.RocketKind + " " + rocket.ParentPath.name.Substring(0, rocket.ParentPath.name.IndexOf("Path"));
     }
 
     private static string GiftBoxText(double minutesAgo, int tableNumber)
