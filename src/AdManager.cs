@@ -28,7 +28,11 @@ public class AdManager : MonoBehaviour
     {
         string adUnitId = adUnitIdBanner;
 
-        // Each call makes a new BannerView; an earlier one from RequestAds is not destroyed here.
+        // Each call makes a new BannerView; the earlier one is destroyed first.
+        if (_bannerView != null)
+        {
+            _bannerView.Destroy();
+        }
         _bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
 
         AdRequest request = new AdRequest.Builder().Build();

@@ -83,7 +83,7 @@ namespace GoogleMobileAds.Common
 
         public bool IsVisible { get; private set; }
 
-        private bool _destroyed;
+        public bool IsDestroyed { get; private set; }
 
         public void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
@@ -95,7 +95,7 @@ namespace GoogleMobileAds.Common
         {
             EngineHost.Later(() =>
             {
-                if (!_destroyed && OnAdLoaded != null)
+                if (!IsDestroyed && OnAdLoaded != null)
                 {
                     OnAdLoaded(this, EventArgs.Empty);
                 }
@@ -104,7 +104,7 @@ namespace GoogleMobileAds.Common
 
         public void ShowBannerView()
         {
-            IsVisible = !_destroyed;
+            IsVisible = !IsDestroyed;
         }
 
         public void HideBannerView()
@@ -114,7 +114,7 @@ namespace GoogleMobileAds.Common
 
         public void DestroyBannerView()
         {
-            _destroyed = true;
+            IsDestroyed = true;
             IsVisible = false;
         }
     }

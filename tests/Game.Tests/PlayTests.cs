@@ -290,6 +290,8 @@ public class PlayTests : GameTest
         Assert.Equal(GameState.Playing, GameManager.Instance.CurrentState);
         Assert.False(Find("GameOverUI").activeSelf);
         Assert.DoesNotContain(BannerClient.Created, cur => cur.IsVisible);
+        // Each Play requests a new banner; the ones before it are destroyed.
+        Assert.All(BannerClient.Created.Take(BannerClient.Created.Count - 1), cur => Assert.True(cur.IsDestroyed));
         Assert.Equal("0", TextOf("ScoreText"));
         Assert.Equal("x1", TextOf("MultiplierText"));
         Assert.True(PlayUntil(() => Rockets().Any(), 2.5f));
