@@ -31,7 +31,8 @@ public class SplitExplosionController : MonoBehaviour
 
     public void ExplodeAll()
     {
-        foreach (var splitPart in SplitParts)
+        // Parts already tapped, faded out or disabled are inactive and stay out of it.
+        foreach (var splitPart in SplitParts.Where(cur => cur.gameObject.activeSelf))
         {
             splitPart.Explode();
         }

@@ -110,12 +110,7 @@ public class PlayTests : GameTest
     [Fact]
     public void ASplitterBurstsIntoPartsAndTappingThemAllGivesABalloon()
     {
-        StartGame();
-        Do("click PlayButton");
-        RocketController splitter = null;
-        Assert.True(PlayUntil(() => (splitter = Rockets().FirstOrDefault(cur => cur.IsSplitter && cur.transform.position.y > 0f)) != null, 20f));
-        TapAt(splitter.transform.position);
-        var parts = Live<SplitExplosionPartController>();
+        var parts = BurstASplitter();
         Assert.Equal(3, parts.Length);
 
         EngineHost.Run(1f);
@@ -126,6 +121,20 @@ public class PlayTests : GameTest
             Assert.False(part.gameObject.activeSelf);
             Assert.True(ScoreManager.Instance.Score > score);
         }
+        Assert.Single(Live<BonusCrateController>());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void FinalExplosionBurstsOnlyTheSplitPartsStillFlying()
+    {
+        var parts = BurstASplitter();
+        var reports = 0;
+        EventManager.SplitterPartDestroyed.AttachHandler((sender, e) => reports++);
+        EngineHost.Run(1f);
+        TapAt(parts[0].transform.position);
+        Pick(BoosterKind.ExplodeAll);
+        Assert.Equal(parts.Length, reports);
         Assert.Single(Live<BonusCrateController>());
         NoExceptions();
     }
@@ -343,6 +352,17 @@ public class PlayTests : GameTest
         Do("wait 3.5");
         Assert.Equal(3, Rockets().Length);
         NoExceptions();
+    }
+
+    /// <summary>Starts a run and taps the first splitter that climbs into view; its parts.</summary>
+    private SplitExplosionPartController[] BurstASplitter()
+    {
+        StartGame();
+        Do("click PlayButton");
+        RocketController splitter = null;
+        Assert.True(PlayUntil(() => (splitter = Rockets().FirstOrDefault(cur => cur.IsSplitter && cur.transform.position.y > 0f)) != null, 20f));
+        TapAt(splitter.transform.position);
+        return Live<SplitExplosionPartController>();
     }
 
     private static BoosterUI[] Badges()
