@@ -75,7 +75,7 @@ public class RocketSplitterTutorial : Tutorial
 
         foreach (var curSplit in splitExplosions)
         {
-            if (curSplit.WasDestroyedByPlayer)
+            if (curSplit == null || !curSplit.gameObject.activeSelf)
             {
                 continue;
             }
@@ -83,9 +83,9 @@ public class RocketSplitterTutorial : Tutorial
             tapHand.transform.position = curSplit.transform.position;
             tapHand.SetActive(true);
 
-            // Waits each frame until the player taps this split, then moves the hand to the next
-            // one.
-            while (!curSplit.WasDestroyedByPlayer)
+            // Waits each frame until this split is gone, tapped or faded out, then moves the hand
+            // to the next one.
+            while (curSplit != null && curSplit.gameObject.activeSelf)
             {
                 yield return null;
             }

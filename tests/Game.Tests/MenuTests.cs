@@ -252,8 +252,10 @@ public class MenuTests : GameTest
         NoExceptions();
     }
 
-    [Fact]
-    public void SplitterTutorialStopsTimeUntilEachPartIsTapped()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void SplitterTutorialStopsTimeUntilEachPartIsTapped(bool pauseAfterFirstTap)
     {
         Saved(Constants.PlayerPrefTutorialFirstRocket, 1);
         Saved(Constants.PlayerPrefTutorialMultiplierAndScore, 1);
@@ -271,8 +273,15 @@ public class MenuTests : GameTest
             EngineHost.Run(0.5f);
             Assert.Equal(0f, Time.timeScale);
             TapAt(part.transform.position);
+            if (pauseAfterFirstTap)
+            {
+                // Resuming sets the time going again, so the other parts fade out untapped.
+                Click("PauseButton");
+                Click("ResumeButton");
+                break;
+            }
         }
-        Assert.True(RunUntil(() => Time.timeScale == 1f, 1));
+        Assert.True(RunUntil(() => Time.timeScale == 1f && !Parts().Any(), 1));
         Assert.DoesNotContain(EngineHost.SceneObjects, cur => cur.name == "TapHand(Clone)");
         Assert.Equal(1, PlayerPrefs.GetInt(Constants.PlayerPrefTutorialRocketSplitter));
         NoExceptions();
