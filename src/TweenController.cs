@@ -22,10 +22,10 @@ public class TweenController : MonoBehaviour
     internal void Init()
     {
         var path = GetComponent<DOTweenPath>();
-        // Extents come from the path waypoints relative to the current x, with the current x
-        // itself as a bound. Example: x = 1, waypoints at -2 and 3 give ExtendsRight = max(1, 2) =
-        // 2 and ExtendsLeft = min(1, -3) = -3.
-        ExtendsRight = Mathf.Max(transform.position.x, path.wps.Max(cur => cur.x) - transform.position.x);
-        ExtendsLeft = Mathf.Min(transform.position.x, path.wps.Min(cur => cur.x) - transform.position.x);
+        // Extents come from the path waypoints relative to the current x, with the start itself
+        // (offset 0) as a bound. Example: x = 1, waypoints at -2 and 3 give ExtendsRight = max(0,
+        // 2) = 2 and ExtendsLeft = min(0, -3) = -3.
+        ExtendsRight = Mathf.Max(0, path.wps.Max(cur => cur.x) - transform.position.x);
+        ExtendsLeft = Mathf.Min(0, path.wps.Min(cur => cur.x) - transform.position.x);
     }
 }
