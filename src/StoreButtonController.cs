@@ -74,7 +74,7 @@ public class StoreButtonController : MonoBehaviour
         this._image = GetComponentInChildren<Image>(false);
         this._button = GetComponentInChildren<Button>(false);
         this._animator = GetComponentInChildren<Animator>(false);
-        this._defaultTextPosition = this._text.transform.position;
+        this._defaultTextPosition = this._text.transform.localPosition;
         this.UpdateScale();
     }
 
