@@ -52,8 +52,8 @@ public class ExplosionScript : MonoBehaviour {
         _explosionLight.color = ExplosionColor;
         _explosionLight.enabled = false;
         _lightAnimator = _explosionLight.GetComponent<Animator>();
-        // With no delay the points exist before the IsFrozen check below; with a delay they don't,
-        // and that check returns early.
+        // With a delay the points don't exist yet at the IsFrozen check below, so
+        // DelayInitExplosion repeats it.
         if (StartDelay > 0) {
             StartCoroutine(DelayInitExplosion());
         }
@@ -68,6 +68,9 @@ public class ExplosionScript : MonoBehaviour {
     private IEnumerator DelayInitExplosion() {
         yield return new WaitForSeconds(StartDelay);
         InitExplosion();
+        if (IsFrozen) {
+            SimulateEndStateParticleSystems();
+        }
     }
 
     private void InitExplosion() {

@@ -128,6 +128,7 @@ public class GameLevel : MonoBehaviour
         EventManager.BonusBalloonDestroyed.DetachHandler(BonusBalloonDestroyed_Event);
         EventManager.BoosterDeactivated.DetachHandler(BoosterDeactivated_Event);
         EventManager.StoreItemsInitialized.DetachHandler(StoreItemsInitialized_Event);
+        EventManager.TutorialFinished.DetachHandler(TutorialFinished_Event);
     }
 
     void OnDestroy()
@@ -724,6 +725,7 @@ public class GameLevel : MonoBehaviour
     {
         var rocketPath = GetRocketPath();
         var spawnLocation = GetSpawnLocation(rocketPath);
+        _lastRocketSpawnPositionX = spawnLocation.x;
         var doTween = rocketPath.GetComponent<DOTweenPath>();
         ResetDuration(doTween);
         // The duration is drawn within ±offset of the default. A default of 4 with an offset of
