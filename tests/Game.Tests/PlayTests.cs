@@ -112,8 +112,6 @@ public class PlayTests : GameTest
     {
         var parts = BurstASplitter();
         Assert.Equal(3, parts.Length);
-
-        EngineHost.Run(1f);
         foreach (var part in parts)
         {
             var score = ScoreManager.Instance.Score;
@@ -131,7 +129,6 @@ public class PlayTests : GameTest
         var parts = BurstASplitter();
         var reports = 0;
         EventManager.SplitterPartDestroyed.AttachHandler((sender, e) => reports++);
-        EngineHost.Run(1f);
         TapAt(parts[0].transform.position);
         Pick(BoosterKind.ExplodeAll);
         Assert.Equal(parts.Length, reports);
@@ -354,7 +351,7 @@ public class PlayTests : GameTest
         NoExceptions();
     }
 
-    /// <summary>Starts a run and taps the first splitter that climbs into view; its parts.</summary>
+    /// <summary>Starts a run, taps the first splitter that climbs into view and lets its parts fly apart for a second; the parts.</summary>
     private SplitExplosionPartController[] BurstASplitter()
     {
         StartGame();
@@ -362,7 +359,9 @@ public class PlayTests : GameTest
         RocketController splitter = null;
         Assert.True(PlayUntil(() => (splitter = Rockets().FirstOrDefault(cur => cur.IsSplitter && cur.transform.position.y > 0f)) != null, 20f));
         TapAt(splitter.transform.position);
-        return Live<SplitExplosionPartController>();
+        var parts = Live<SplitExplosionPartController>();
+        EngineHost.Run(1f);
+        return parts;
     }
 
     private static BoosterUI[] Badges()
