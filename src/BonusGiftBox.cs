@@ -19,8 +19,8 @@ public class BonusGiftBox : MonoBehaviour
 
     public void OnEnable()
     {
-        _lastGift = PlayerPrefs.GetString("GiftTime");
-        var giftTableNumber = PlayerPrefs.GetInt("GiftTableNumber", 0);
+        _lastGift = PlayerPrefs.GetString(Constants.PlayerPrefGiftTime);
+        var giftTableNumber = PlayerPrefs.GetInt(Constants.PlayerPrefGiftTableNumber, 0);
         // The table value is used as minutes. The stored index comes from BonusScreen3D, which
         // stops it at the last entry.
         _waitTime = new TimeSpan(0, Constants.GiftTimeTable[giftTableNumber], 0);

@@ -78,7 +78,7 @@ public class BonusScreen3D : MonoBehaviour
             _bonusCoinUIText = BonusCoinUI.GetComponentInChildren<Text>();
             // Reads the same gift table index that BonusGiftBox uses, so the wait after this gift
             // advances one step.
-            _giftTableNumber = PlayerPrefs.GetInt("GiftTableNumber", 0);
+            _giftTableNumber = PlayerPrefs.GetInt(Constants.PlayerPrefGiftTableNumber, 0);
             _bonusBallColor = Constants.BonusBallColors[Random.Range(0, Constants.BonusBallColors.Count)];
         }
         else if (GameManager.Instance.CurrentState == GameState.Prize)
@@ -238,8 +238,8 @@ public class BonusScreen3D : MonoBehaviour
             _giftTableNumber++;
         }
 
-        PlayerPrefs.SetString("GiftTime", UnbiasedTime.Instance.Now().ToString());
-        PlayerPrefs.SetInt("GiftTableNumber", _giftTableNumber);
+        PlayerPrefs.SetString(Constants.PlayerPrefGiftTime, UnbiasedTime.Instance.Now().ToString());
+        PlayerPrefs.SetInt(Constants.PlayerPrefGiftTableNumber, _giftTableNumber);
         PlayerPrefs.Save();
 
         BonusCoinUI.SetActive(true);

@@ -11,7 +11,7 @@ public class FirstRocketTutorial : Tutorial
 {
     protected override string TutorialID
     {
-        get { return "TutorialFirstRocket"; }
+        get { return Constants.PlayerPrefTutorialFirstRocket; }
     }
 
     private Sequence _tweenSequence;

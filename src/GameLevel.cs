@@ -140,7 +140,7 @@ public class GameLevel : MonoBehaviour
     {
         // Setting the default saves over the saved choice, so the choice is read first for the
         // store's initialised event.
-        _lastUsedFireworksTypeID = PlayerPrefs.GetString("ActiveFireworksType");
+        _lastUsedFireworksTypeID = PlayerPrefs.GetString(Constants.PlayerPrefActiveFireworksType);
         SetActiveFireworksType(FireworksStoreController.Instance.DefaultStoreItem);
     }
 
@@ -171,7 +171,7 @@ public class GameLevel : MonoBehaviour
         {
             cur.GetComponent<RocketController>().ExplosionEffect = storeItem.FireworksEffect;
         }
-        PlayerPrefs.SetString("ActiveFireworksType", storeItem.GeneralID);
+        PlayerPrefs.SetString(Constants.PlayerPrefActiveFireworksType, storeItem.GeneralID);
         PlayerPrefs.Save();
         EventManager.SelectedFireworksTypeChanged.Raise(this, new StoreItemEventArgs
         {

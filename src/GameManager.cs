@@ -136,10 +136,10 @@ public class GameManager : MonoBehaviour
     private void Start()
     {
         // raise 'FirstGameStart' event and store that it was played once
-        if (PlayerPrefs.GetInt("FirstGameStart") != 1)
+        if (PlayerPrefs.GetInt(Constants.PlayerPrefIsNotFirstGameStart) != 1)
         {
             EventManager.FirstGameStart.Raise(this, new EventArgs());
-            PlayerPrefs.SetInt("FirstGameStart", 1);
+            PlayerPrefs.SetInt(Constants.PlayerPrefIsNotFirstGameStart, 1);
             PlayerPrefs.Save();
         }
 

@@ -24,7 +24,7 @@ public class GooglePlayServicesController : MonoBehaviour
         GooglePlayGames.PlayGamesPlatform.Activate();
         // Sign-in runs on start only for players who signed in before; others are asked on the
         // first game.
-        if (PlayerPrefs.GetInt("IsAuthenticated") == 1)
+        if (PlayerPrefs.GetInt(Constants.PlayerPrefIsGooglePlayAuthenticated) == 1)
         {
             Login();
         }
@@ -48,7 +48,7 @@ public class GooglePlayServicesController : MonoBehaviour
     private void FirstGameStart_Event(object sender, EventArgs e)
     {
         // Asks for sign-in on the first game only if it never succeeded before.
-        if (PlayerPrefs.GetInt("IsAuthenticated") != 1 && !IsConnected)
+        if (PlayerPrefs.GetInt(Constants.PlayerPrefIsGooglePlayAuthenticated) != 1 && !IsConnected)
         {
             Login();
         }
@@ -106,7 +106,7 @@ public class GooglePlayServicesController : MonoBehaviour
 
             if (success)
             {
-                PlayerPrefs.SetInt("IsAuthenticated", 1);
+                PlayerPrefs.SetInt(Constants.PlayerPrefIsGooglePlayAuthenticated, 1);
                 PlayerPrefs.Save();
                 RetrievePlayerData();
                 if (onSuccessAction != null)

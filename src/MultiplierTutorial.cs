@@ -8,7 +8,7 @@ public class MultiplierTutorial : Tutorial
 {
     protected override string TutorialID
     {
-        get { return "TutorialMultiplierAndScore"; }
+        get { return Constants.PlayerPrefTutorialMultiplierAndScore; }
     }
 
     private const int MaxShowPerAreaCount = 3;

@@ -11,7 +11,7 @@ public class RocketSplitterTutorial : Tutorial
 {
     protected override string TutorialID
     {
-        get { return "TutorialRocketSplitter"; }
+        get { return Constants.PlayerPrefTutorialRocketSplitter; }
     }
 
     protected override void OnTutorialEnded()

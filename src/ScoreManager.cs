@@ -50,7 +50,7 @@ public class ScoreManager : MonoBehaviour
             if (_Coins != value)
             {
                 _Coins = value;
-                PlayerPrefs.SetInt("Coins", value);
+                PlayerPrefs.SetInt(Constants.PlayerPrefCoins, value);
 				PlayerPrefs.Save();
                 EventManager.CoinCountChanged.Raise(this, new CoinCountChangedEventArgs
                 {
@@ -110,8 +110,8 @@ public class ScoreManager : MonoBehaviour
 
     private void Start()
     {
-        HighScore = (int)PlayerPrefs.GetInt("HighScore", 0);
-        Coins = (int)PlayerPrefs.GetInt("Coins", 0);
+        HighScore = (int)PlayerPrefs.GetInt(Constants.PlayerPrefHighScore, 0);
+        Coins = (int)PlayerPrefs.GetInt(Constants.PlayerPrefCoins, 0);
     }
 
     private void CoinCollected_Event(object sender, EventArgs e)
@@ -213,7 +213,7 @@ public class ScoreManager : MonoBehaviour
         if (newHighscore > HighScore)
         {
             HighScore = newHighscore;
-            PlayerPrefs.SetInt("HighScore", newHighscore);
+            PlayerPrefs.SetInt(Constants.PlayerPrefHighScore, newHighscore);
 			PlayerPrefs.Save();
         }
     }

@@ -20,7 +20,7 @@ public class SoundManager : MonoBehaviour
         Instance = this;
         // The stored int is cast straight to MusicMode; with no saved value GetInt yields 0, so
         // the first run gets whichever mode has value 0.
-        Mode = (MusicMode)PlayerPrefs.GetInt("Music");
+        Mode = (MusicMode)PlayerPrefs.GetInt(Constants.PlayerPrefMusic);
         // Only in Sound mode does music follow game state; in NoSound the handler stays detached,
         // so music never starts.
         if (Mode == MusicMode.Sound)
@@ -175,7 +175,7 @@ public class SoundManager : MonoBehaviour
         }
 
         // Persisted immediately so the choice survives a restart and is read back in Awake.
-        PlayerPrefs.SetInt("Music", (int)Mode);
+        PlayerPrefs.SetInt(Constants.PlayerPrefMusic, (int)Mode);
         PlayerPrefs.Save();
         EventManager.MusicModeChanged.Raise(this, new MusicModeChangedEventArgs() { MusicMode = Mode });
     }
