@@ -48,7 +48,7 @@ public class CoinController : MonoBehaviour {
                 var precision = HitPrecision;
                 if (GameLevel.Instance.IsBoosterEnabled(BoosterKind.BigTouch)) {
                     // this booster doubles the touch distance
-                    precision *= 2;     
+                    precision *= BigTouchBooster.HitPrecisionFactor;
                 }
                 if (Vector2.Distance(worldPosition, transform.position) <= precision) {
                     // Stops the fade-out timer so it can't fire its trigger again during the

@@ -180,7 +180,7 @@ public class RocketController : MonoBehaviour
             if (GameLevel.Instance.IsBoosterEnabled(BoosterKind.BigTouch))
             {
                 // BigTouch doubles the hit radius, e.g. 0.5 becomes 1.
-                precision = precision * 2;
+                precision = precision * BigTouchBooster.HitPrecisionFactor;
             }
 
             if (Vector2.Distance((Vector2)touchPosition, (Vector2)transform.position) <= precision)

@@ -90,7 +90,7 @@ public class SplitExplosionPartController : MonoBehaviour
                 var distance = GameManager.Instance.CurrentDifficulty.RocketHitPrecision;
 
                 if (GameLevel.Instance.IsBoosterEnabled(BoosterKind.BigTouch))
-                    distance *= 2;
+                    distance *= BigTouchBooster.HitPrecisionFactor;
 
                 if (Vector2.Distance(touchPostion, transform.position) <= distance)
                 {
