@@ -161,7 +161,7 @@ public class BonusCrateController : MonoBehaviour {
     }
 
     private void LaunchFloatingText() {
-        var floatingText = (GameObject)Instantiate(FloatingText, transform.position, Quaternion.identity);
+        var floatingText = Instantiate(FloatingText, transform.position, Quaternion.identity);
         floatingText.GetComponent<FloatingTextController>().SetText(Booster.GetBoosterText(BoosterKind));
     }
 

@@ -259,7 +259,7 @@ public class BonusScreen3D : MonoBehaviour
         IAPController.Instance.UnlockLocal(_prizeFirework);
         FireworksStoreController.Instance.SelectOnLoad = _prizeFirework;
 
-        var firework = (GameObject) Instantiate(_prizeFirework.FireworksEffect, new Vector3(0, 3, 0), Quaternion.identity);
+        var firework = Instantiate(_prizeFirework.FireworksEffect, new Vector3(0, 3, 0), Quaternion.identity);
         _explosionScript = firework.GetComponentInChildren<ExplosionScript>();
         // The firework is frozen so it stays on display and does not play out. OnDisable destroys
         // it.

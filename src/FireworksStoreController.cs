@@ -216,7 +216,7 @@ public class FireworksStoreController : MonoBehaviour
         float btnWidth = StoreItemButton.GetComponent<RectTransform>().sizeDelta.x;
         float btnHeight = StoreItemButton.GetComponent<RectTransform>().sizeDelta.y;
 
-        float itemWidth = (float)btnCount * btnWidth + (float)(btnCount - 1) * Spacing + (float)halfWidth * 2.0f;
+        float itemWidth = btnCount * btnWidth + (btnCount - 1) * Spacing + halfWidth * 2.0f;
         this.ItemContainer.sizeDelta = new Vector2(itemWidth, btnHeight);
 
         float startPosX = this.ItemContainer.rect.x + halfWidth;
@@ -323,7 +323,7 @@ public class FireworksStoreController : MonoBehaviour
         {
             _isSampleExplosionInProgress = true;
             SoundManager.Instance.RandomizeSfx(ExplosionSounds);
-            GameObject explosionEffect = (GameObject)Instantiate(firework.FireworksEffect, this.SampleExplosionPosition, Quaternion.identity);
+            GameObject explosionEffect = Instantiate(firework.FireworksEffect, this.SampleExplosionPosition, Quaternion.identity);
             ExplosionScript explosionScript = explosionEffect.GetComponentInChildren<ExplosionScript>();
             explosionScript.ExplosionColor = Constants.GetRandomExplosionColor();
             yield return new WaitForSeconds(this.SampleExplosionDelay);

@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
     {
         foreach (var prefab in InstantiateOnStartGameObjects)
         {
-            var go = (GameObject)Instantiate(prefab, new Vector3(ScreenHelper.Instance.Right * 10, 0), Quaternion.identity);
+            var go = Instantiate(prefab, new Vector3(ScreenHelper.Instance.Right * 10, 0), Quaternion.identity);
             go.AddComponent<AutoDestroy>();
         }
     }
@@ -242,7 +242,7 @@ public class GameManager : MonoBehaviour
 
         // Throws if no object is tagged "Background".
         var backgroundTransform = GameObject.FindGameObjectsWithTag("Background").First().transform;
-        var planeHigh = (GameObject)Instantiate(PlanePrefab);
+        var planeHigh = Instantiate(PlanePrefab);
         planeHigh.name = "ExplosionAreaHigh";
         planeHigh.transform.localScale = new Vector3(worldHeight, ExplosionAreaHeight3 - ExplosionAreaHeight2, 1);
         // Centres each plane below its upper bound, e.g. heights 2 and 16 give a plane 14 high
@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour
         planeHigh.transform.position = new Vector3(0, (ExplosionAreaHeight3 - planeHigh.transform.localScale.y * 0.5f), explosionPlaneDistance);
         planeHigh.transform.SetParent(backgroundTransform);
 
-        var planeMedium = (GameObject)Instantiate(PlanePrefab);
+        var planeMedium = Instantiate(PlanePrefab);
         planeMedium.name = "ExplosionAreaLowDown";
         planeMedium.transform.localScale = new Vector3(worldHeight, ExplosionAreaHeight2 - ExplosionAreaHeight1, 1);
         planeMedium.transform.position = new Vector3(0, ExplosionAreaHeight2 - planeMedium.transform.localScale.y * 0.5f, explosionPlaneDistance);

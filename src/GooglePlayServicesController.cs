@@ -176,6 +176,6 @@ public class GooglePlayServicesController : MonoBehaviour
         if (!IsConnected) 
             return;
         // Scores are sent only while signed in; offline scores are not queued.
-        Social.ReportScore((long)score, "YOUR_LEADERBOARD_ID", null);
+        Social.ReportScore(score, "YOUR_LEADERBOARD_ID", null);
     }
 }

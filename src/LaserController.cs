@@ -51,13 +51,13 @@ public class LaserController : MonoBehaviour
             {
                 //  fire at target
                 Quaternion directionRotation = Quaternion.LookRotation(target.transform.position - transform.position);
-                _beamData.BeamColor = (Color)Constants.GetRandomExplosionColor();
-                var beam = (GameObject)Instantiate(BeamPrefab, transform.position, directionRotation);
+                _beamData.BeamColor = Constants.GetRandomExplosionColor();
+                var beam = Instantiate(BeamPrefab, transform.position, directionRotation);
 
                 beam.GetComponent<BeamData>().Init(_beamData);
                 beam.GetComponentInChildren<BeamLine>().Target = target.transform.position;
 
-                var hitEffect = (GameObject)Instantiate(HitEffectPrefab, target.transform.position, Quaternion.identity);
+                var hitEffect = Instantiate(HitEffectPrefab, target.transform.position, Quaternion.identity);
                 hitEffect.GetComponent<BeamData>().Init(_beamData);
 
                 SoundManager.Instance.PlayLaser(LaserSound);

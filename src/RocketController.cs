@@ -183,7 +183,7 @@ public class RocketController : MonoBehaviour
                 precision = precision * BigTouchBooster.HitPrecisionFactor;
             }
 
-            if (Vector2.Distance((Vector2)touchPosition, (Vector2)transform.position) <= precision)
+            if (Vector2.Distance(touchPosition, transform.position) <= precision)
             {
                 Explode(true, false);
                 return;
@@ -239,10 +239,10 @@ public class RocketController : MonoBehaviour
         }
         else
         {
-            var explosion = (GameObject)Instantiate(ExplosionEffect, transform.position, Quaternion.identity);
+            var explosion = Instantiate(ExplosionEffect, transform.position, Quaternion.identity);
             var exp = explosion.GetComponentInChildren<ExplosionScript>();
 
-            exp.ExplosionColor = (Color)Constants.GetRandomExplosionColor(); ;
+            exp.ExplosionColor = Constants.GetRandomExplosionColor();
 
             SoundManager.Instance.RandomizeSfx(ExplosionClips);
         }
@@ -276,7 +276,7 @@ public class RocketController : MonoBehaviour
             prefabToInstantiate = GetRandom(SplitExplosionsRight);
         }
 
-        var splitExplosion = (GameObject)Instantiate(prefabToInstantiate, transform.position, Quaternion.identity);
+        var splitExplosion = Instantiate(prefabToInstantiate, transform.position, Quaternion.identity);
         ActiveSplitExplosion = splitExplosion.GetComponent<SplitExplosionController>();
 
         // Give the splitter child the same visual explosion effect

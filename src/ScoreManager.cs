@@ -110,8 +110,8 @@ public class ScoreManager : MonoBehaviour
 
     private void Start()
     {
-        HighScore = (int)PlayerPrefs.GetInt(Constants.PlayerPrefHighScore, 0);
-        Coins = (int)PlayerPrefs.GetInt(Constants.PlayerPrefCoins, 0);
+        HighScore = PlayerPrefs.GetInt(Constants.PlayerPrefHighScore, 0);
+        Coins = PlayerPrefs.GetInt(Constants.PlayerPrefCoins, 0);
     }
 
     private void CoinCollected_Event(object sender, EventArgs e)

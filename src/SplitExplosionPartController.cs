@@ -63,7 +63,7 @@ public class SplitExplosionPartController : MonoBehaviour
             // once.
             if (BeforeFadeOutAction != null && FadeOutDuration - time < BeforeFadeOutActionOffset)
             {
-                BeforeFadeOutAction(); ;
+                BeforeFadeOutAction();
             }
 
             time += Time.deltaTime;
@@ -111,7 +111,7 @@ public class SplitExplosionPartController : MonoBehaviour
 
         var obj = Instantiate(ExplosionEffect, transform.position, Quaternion.identity);
         var explosion = obj.GetComponentInChildren<ExplosionScript>();
-        explosion.ExplosionColor = (Color)Constants.GetRandomExplosionColor();
+        explosion.ExplosionColor = Constants.GetRandomExplosionColor();
 
         // Deactivated before the event so the parent sees every part inactive when this is the
         // last.

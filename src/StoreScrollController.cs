@@ -92,7 +92,7 @@ public class StoreScrollController : MonoBehaviour
         // ones.
         for (var i = 0; i < _buttons.Count; i++)
         {
-            _distanceRepositions[i] = CenterReference.position.x - _buttons[i].transform.transform.position.x;
+            _distanceRepositions[i] = CenterReference.position.x - _buttons[i].transform.position.x;
             _distances[i] = Mathf.Abs(_distanceRepositions[i]);
         }
 
