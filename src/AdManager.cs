@@ -26,14 +26,12 @@ public class AdManager : MonoBehaviour
 
     private void RequestBanner()
     {
-        string adUnitId = adUnitIdBanner;
-
         // Each call makes a new BannerView; the earlier one is destroyed first.
         if (_bannerView != null)
         {
             _bannerView.Destroy();
         }
-        _bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
+        _bannerView = new BannerView(adUnitIdBanner, AdSize.Banner, AdPosition.Top);
 
         AdRequest request = new AdRequest.Builder().Build();
         // Load the banner with the request.
@@ -44,8 +42,6 @@ public class AdManager : MonoBehaviour
 
     private void RequestRewardBasedVideo()
     {
-        string adUnitId = adUnitIdReward;
-
         // RewardBasedVideoAd is a shared singleton, so the handlers in RewardBasedVideoHandlers
         // are added once only.
         if (_rewardBasedVideo == null)
@@ -53,7 +49,7 @@ public class AdManager : MonoBehaviour
 
         AdRequest request = new AdRequest.Builder().Build();
         // Load the rewarded video ad with the request.
-        _rewardBasedVideo.LoadAd(request, adUnitId);
+        _rewardBasedVideo.LoadAd(request, adUnitIdReward);
     }
 
     private void RewardBasedVideoHandlers()
@@ -88,9 +84,8 @@ public class AdManager : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        double value = args.Amount;
         // The reward amount is a double; the cast to int drops any fraction.
-        ScoreManager.Instance.AddCoins((int)value);
+        ScoreManager.Instance.AddCoins((int)args.Amount);
         GameOverCoinBonusText.SetActive(true);
         // At 100 coins or more the prize box is shown as well.
         if (ScoreManager.Instance.Coins >= 100)

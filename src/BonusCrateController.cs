@@ -63,10 +63,9 @@ public class BonusCrateController : MonoBehaviour {
                 // Only touches that were not already down count, so a held finger pops at most one
                 // balloon as it begins.
                 var worldPosition = Camera.main.ScreenToWorldPoint(touch.Position);
-                var precision = HitPrecision;
                 // Vector2 comparison ignores z, which ScreenToWorldPoint fills with the camera's
                 // depth.
-                if (Vector2.Distance(worldPosition, transform.position) <= precision) {
+                if (Vector2.Distance(worldPosition, transform.position) <= HitPrecision) {
                     EventManager.BonusBalloonDestroyed.Raise(this, new BonusBalloonDestroyedEventArgs { BoosterKind = BoosterKind, ByPlayer = true });
                     LaunchFloatingText();
                     FadeOut();

@@ -146,11 +146,10 @@ public class GameLevel : MonoBehaviour
 
     private void StoreItemsInitialized_Event(object sender, StoreItemsInitializedEventArgs e)
     {
-        var lastUsedFireworksTypeID = _lastUsedFireworksTypeID;
         // Without a saved choice, the default set in Start stays.
-        if (string.IsNullOrEmpty(lastUsedFireworksTypeID)) return;
+        if (string.IsNullOrEmpty(_lastUsedFireworksTypeID)) return;
 
-        var lastUsedFireworksType = e.Items.FirstOrDefault(cur => cur.GeneralID == lastUsedFireworksTypeID);
+        var lastUsedFireworksType = e.Items.FirstOrDefault(cur => cur.GeneralID == _lastUsedFireworksTypeID);
         // An unknown or unavailable saved item is ignored.
         if (lastUsedFireworksType != null && lastUsedFireworksType.IsAvailable)
         {
@@ -732,8 +731,7 @@ public class GameLevel : MonoBehaviour
         // 0.5 gives 3.5 to 4.5.
         doTween.duration = UnityEngine.Random.Range(doTween.duration - Difficulty.Current.MaxRocketPathDurationOffset,
             doTween.duration + Difficulty.Current.MaxRocketPathDurationOffset);
-        var result = Instantiate(rocketPath, spawnLocation, Quaternion.identity);
-        return result;
+        return Instantiate(rocketPath, spawnLocation, Quaternion.identity);
     }
 
     private GameObject GetRocketPath()

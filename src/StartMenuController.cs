@@ -7,8 +7,6 @@ public class StartMenuController : MonoBehaviour
     public void StartGame()
     {
         // The empty parameter makes Play choose Normal difficulty.
-        var uiHandler = new UIHandler();
-
-        uiHandler.Play(string.Empty);
+        new UIHandler().Play(string.Empty);
     }
 }
