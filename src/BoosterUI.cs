@@ -17,7 +17,7 @@ public class BoosterUI : MonoBehaviour
     private static readonly Color GoodBoosterColor = new Color32(210, 238, 255, 255);
     private static readonly Color BadBoosterColor = new Color32(255, 205, 210, 255);
 
-    private const float _flickerIntervall = 0.15f;
+    private const float _flickerInterval = 0.15f;
 
     public Booster Booster { get; private set; }
 
@@ -64,7 +64,7 @@ public class BoosterUI : MonoBehaviour
             }
 
 
-            yield return new WaitForSeconds(_flickerIntervall);
+            yield return new WaitForSeconds(_flickerInterval);
         }
     }
 

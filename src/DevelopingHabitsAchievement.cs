@@ -19,15 +19,15 @@ public class DevelopingHabitsAchievement : Achievement
 
     public override void OnBalloonDestroyed(BoosterKind boosterKind)
     {
-        var bType = GetBoosterType(boosterKind);
+        var boosterType = GetBoosterType(boosterKind);
 
         // A class change starts a new run of one.
-        if (string.IsNullOrEmpty(_lastBoosterType) || _lastBoosterType != bType)
+        if (string.IsNullOrEmpty(_lastBoosterType) || _lastBoosterType != boosterType)
         {
-            _lastBoosterType = bType;
+            _lastBoosterType = boosterType;
             _count = 1;
         }
-        else if (_lastBoosterType == bType)
+        else if (_lastBoosterType == boosterType)
         {
             _count++;
 

@@ -50,17 +50,17 @@ public class FirstRocketTutorial : Tutorial
         var spawnLine = GameManager.Instance.SpawnLines[0];
         // Uses the first spawn line's height and depth but x = 0, so the rocket starts centered
         // horizontally.
-        var xFromLine = new Vector3(0, spawnLine.Start.y, spawnLine.Start.z);
+        var startPosition = new Vector3(0, spawnLine.Start.y, spawnLine.Start.z);
 
         _rocket = ObjectPoolManager.GetPool("Rocket").GetPooledObject();
-        _rocket.transform.position = xFromLine;
+        _rocket.transform.position = startPosition;
 
         var rocketController = _rocket.GetComponent<RocketController>();
 
         rocketController.InitRotation();
 
         // Some cycle points
-        var zDepth = xFromLine.z;
+        var zDepth = startPosition.z;
 
         var circlePoints = new[]
         {
@@ -77,7 +77,7 @@ public class FirstRocketTutorial : Tutorial
         // The intro path starts 4 units below the first circle point and climbs into the loop.
         var circlePointsWithIntro = new[]
         {
-            new Vector3(xFromLine.x, firstCirclePoint.y - 4, firstCirclePoint.z),
+            new Vector3(startPosition.x, firstCirclePoint.y - 4, firstCirclePoint.z),
             firstCirclePoint
         };
 
@@ -88,7 +88,7 @@ public class FirstRocketTutorial : Tutorial
         const int cycleLoops = 10000;
 
         _tweenSequence = DOTween.Sequence()
-            //This path interpolate from the xFromLine to the first cycle point
+            //This path interpolate from the start position to the first cycle point
             .Append(_rocket.transform.DOPath(circlePointsWithIntro, pathDuration, PathType.CatmullRom)
                 .SetEase(Ease.InSine).SetLookAt(.001f))
             // This path will create the cycle
@@ -103,7 +103,7 @@ public class FirstRocketTutorial : Tutorial
     IEnumerator ShowTapHandRoutine()
     {
         // The hand appears only if the rocket survives 5 seconds. If it is destroyed sooner,
-        // StopAllCoroutine cancels this wait.
+        // StopAllCoroutines cancels this wait.
         yield return new WaitForSeconds(5f);
         _tapHand = UnityEngine.Object.Instantiate(TutorialManager.Instance.TapHand, new Vector3(0, 1), Quaternion.identity);
     }
@@ -111,7 +111,7 @@ public class FirstRocketTutorial : Tutorial
     private void RocketDestroyed_Event(object sender, RocketDestroyedEventArgs e)
     {
         // This stops every coroutine on the shared TutorialManager, not only this tutorial's.
-        StopAllCoroutine();
+        StopAllCoroutines();
         
         _tweenSequence.Kill();
 

@@ -412,11 +412,11 @@ public class GameLevel : MonoBehaviour
         {
             var waitTime = UnityEngine.Random.Range(Difficulty.Current.RisingBalloonDelayMin, Difficulty.Current.RisingBalloonDelayMax);
             yield return new WaitForSeconds(waitTime);
-            SpawnRisingBalloow();
+            SpawnRisingBalloon();
         }
     }
 
-    private void SpawnRisingBalloow()
+    private void SpawnRisingBalloon()
     {
         var spawnPosition = GetSpawnLocation(2f, 2f);
         var balloon = Instantiate(BonusBalloonPrefab, spawnPosition, Quaternion.identity);

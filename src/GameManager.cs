@@ -237,14 +237,14 @@ public class GameManager : MonoBehaviour
 
         const float explosionPlaneDistance = 13f;
         // The planes span the camera's full visible width: orthographic size times aspect times 2.
-        var worldHeight = Camera.main.orthographicSize * Camera.main.aspect * 2;
+        var worldWidth = Camera.main.orthographicSize * Camera.main.aspect * 2;
 
 
         // Throws if no object is tagged "Background".
         var backgroundTransform = GameObject.FindGameObjectsWithTag("Background").First().transform;
         var planeHigh = Instantiate(PlanePrefab);
         planeHigh.name = "ExplosionAreaHigh";
-        planeHigh.transform.localScale = new Vector3(worldHeight, ExplosionAreaHeight3 - ExplosionAreaHeight2, 1);
+        planeHigh.transform.localScale = new Vector3(worldWidth, ExplosionAreaHeight3 - ExplosionAreaHeight2, 1);
         // Centres each plane below its upper bound, e.g. heights 2 and 16 give a plane 14 high
         // centred at y 9.
         planeHigh.transform.position = new Vector3(0, (ExplosionAreaHeight3 - planeHigh.transform.localScale.y * 0.5f), explosionPlaneDistance);
@@ -252,7 +252,7 @@ public class GameManager : MonoBehaviour
 
         var planeMedium = Instantiate(PlanePrefab);
         planeMedium.name = "ExplosionAreaLowDown";
-        planeMedium.transform.localScale = new Vector3(worldHeight, ExplosionAreaHeight2 - ExplosionAreaHeight1, 1);
+        planeMedium.transform.localScale = new Vector3(worldWidth, ExplosionAreaHeight2 - ExplosionAreaHeight1, 1);
         planeMedium.transform.position = new Vector3(0, ExplosionAreaHeight2 - planeMedium.transform.localScale.y * 0.5f, explosionPlaneDistance);
         planeMedium.transform.SetParent(backgroundTransform);
 

@@ -18,9 +18,9 @@ public class GameOverMenuController : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        foreach (var game_object in DeactivateOnEnable)
+        foreach (var cur in DeactivateOnEnable)
         {
-            game_object.SetActive(false);
+            cur.SetActive(false);
         }
 
         HighScoreText.text = String.Format("{0}", ScoreManager.Instance.HighScore);

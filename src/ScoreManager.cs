@@ -246,8 +246,8 @@ public class ScoreManager : MonoBehaviour
             // or below and an unusable score.
             var step = LowAreaScorePoints - NoneAreaScorePoints - 1;
             var curAreaHeight = scoreTargetValue / step;
-            var aequival = Mathf.FloorToInt((screenDisplacement - scoreTargetValue) / curAreaHeight);
-            return aequival + NoneAreaScorePoints;
+            var stepIndex = Mathf.FloorToInt((screenDisplacement - scoreTargetValue) / curAreaHeight);
+            return stepIndex + NoneAreaScorePoints;
         }
         return NoneAreaScorePoints;
     }

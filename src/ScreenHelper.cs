@@ -4,10 +4,10 @@ public class ScreenHelper
 {
     public ScreenHelper()
     {
-        var cameraController = Camera.main;
+        var mainCamera = Camera.main;
 
-        CameraHeightHalfInUnits = cameraController.orthographicSize;
-        CameraWidthHalfInUnits = CameraHeightHalfInUnits * cameraController.aspect;
+        CameraHeightHalfInUnits = mainCamera.orthographicSize;
+        CameraWidthHalfInUnits = CameraHeightHalfInUnits * mainCamera.aspect;
         // Bounds are inset from the screen edges by the GameManager margins.
         MinSpawnPositionX = -(CameraWidthHalfInUnits - GameManager.Instance.SpawnZoneMarginLeft);
         MaxSpawnPositionX = CameraWidthHalfInUnits - GameManager.Instance.SpawnZoneMarginRight;

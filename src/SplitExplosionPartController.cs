@@ -86,13 +86,13 @@ public class SplitExplosionPartController : MonoBehaviour
             // held fingers hit too.
             if (!touch.WasDown || GameLevel.Instance.IsBoosterEnabled(BoosterKind.Swipe))
             {
-                var touchPostion = Camera.main.ScreenToWorldPoint(touch.Position);
+                var touchPosition = Camera.main.ScreenToWorldPoint(touch.Position);
                 var distance = GameManager.Instance.CurrentDifficulty.RocketHitPrecision;
 
                 if (GameLevel.Instance.IsBoosterEnabled(BoosterKind.BigTouch))
                     distance *= BigTouchBooster.HitPrecisionFactor;
 
-                if (Vector2.Distance(touchPostion, transform.position) <= distance)
+                if (Vector2.Distance(touchPosition, transform.position) <= distance)
                 {
                     Explode();
                     // One hit is enough; the rest of the touches are skipped.

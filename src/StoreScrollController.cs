@@ -154,13 +154,13 @@ public class StoreScrollController : MonoBehaviour
 
     public void CenterItem(FireworksStoreItem item)
     {
-        var fw = _buttons.FirstOrDefault(cur => cur.StoreItem == item);
+        var button = _buttons.FirstOrDefault(cur => cur.StoreItem == item);
 
-        if(fw != null)
+        if(button != null)
         {
             // Jumps straight to the item with no easing. An item with no matching button leaves
             // the panel as it is.
-            ScrollingPanel.localPosition = new Vector2(-fw.transform.localPosition.x, ScrollingPanel.localPosition.y);
+            ScrollingPanel.localPosition = new Vector2(-button.transform.localPosition.x, ScrollingPanel.localPosition.y);
         }
     }
 

@@ -47,7 +47,7 @@ public abstract class Tutorial
         TutorialManager.Instance.StartCoroutine(routine);
     }
 
-    protected void StopAllCoroutine()
+    protected void StopAllCoroutines()
     {
         TutorialManager.Instance.StopAllCoroutines();
     }

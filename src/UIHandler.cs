@@ -33,8 +33,8 @@ public class UIHandler : MonoBehaviour
         // background uninitialized.
         if (!GameManager.Instance.IsBackgroundInitialized)
         {
-            GameObject[] skyPrefabs = GameObject.FindGameObjectsWithTag("Sky");
-            foreach (GameObject go in skyPrefabs)
+            GameObject[] skyObjects = GameObject.FindGameObjectsWithTag("Sky");
+            foreach (GameObject go in skyObjects)
             {
                 Animator sky = go.GetComponent<Animator>();
                 // Sky-tagged objects without an Animator are skipped.
