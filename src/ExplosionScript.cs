@@ -52,25 +52,17 @@ public class ExplosionScript : MonoBehaviour {
         _explosionLight.color = ExplosionColor;
         _explosionLight.enabled = false;
         _lightAnimator = _explosionLight.GetComponent<Animator>();
-        // With a delay the points don't exist yet at the IsFrozen check below, so
-        // DelayInitExplosion repeats it.
         if (StartDelay > 0) {
             StartCoroutine(DelayInitExplosion());
         }
         else {
             InitExplosion();
         }
-        if (IsFrozen) {
-            SimulateEndStateParticleSystems();
-        }
     }
 
     private IEnumerator DelayInitExplosion() {
         yield return new WaitForSeconds(StartDelay);
         InitExplosion();
-        if (IsFrozen) {
-            SimulateEndStateParticleSystems();
-        }
     }
 
     private void InitExplosion() {
@@ -80,6 +72,10 @@ public class ExplosionScript : MonoBehaviour {
             _explosionPoints.Add(new ExplosionPoint(ExplosionColor, gameObject) { ExplosionAnchor = anchor });
         }
         _isInitialized = true;
+        // A frozen explosion shows its end state as soon as its points exist, delayed or not.
+        if (IsFrozen) {
+            SimulateEndStateParticleSystems();
+        }
     }
 
     private void Update() {
@@ -121,10 +117,6 @@ public class ExplosionScript : MonoBehaviour {
     }
 
     private void SimulateEndStateParticleSystems() {
-        if (_explosionPoints == null) {
-            return;
-        }
-
         foreach (var explosionPoint in _explosionPoints) {
             explosionPoint.ExplosionPointFX.transform.position = explosionPoint.ExplosionAnchor.transform.position;
             // Simulates to one second before the end of the system's duration, so a frozen
